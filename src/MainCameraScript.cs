@@ -716,6 +716,7 @@ public class MainCameraScript : MonoBehaviour
 
             if (currentQuestNumber >= rateId)
             {
+                showRateWindow();
             }
         }
        

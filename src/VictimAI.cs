@@ -290,8 +290,10 @@ public class VictimAI: MonoBehaviour{
         if(distance < scareDistance || (isRunningAway && distance < (scareDistance + runAwayDelta))) {
           state = VictimState.Running;          
         } else {
-          if(state == VictimState.Running)
+          if(state == VictimState.Running) {
               switchTowalk(); 
+              isRunningAway = false;
+          }
         }
       }
     } else {
