@@ -404,15 +404,14 @@ namespace UnityEngine
         public float speed = 1f;
     }
 
-    // Holds clip states; nothing in this game plays a clip, so none is playing until one is.
+    // Holds clip states. Nothing in this game plays a clip, so none is ever playing.
     public class Animation : Behaviour
     {
         private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        private string playing;
 
         public AnimationState this[string name] { get { return states[name]; } }
 
-        public bool isPlaying { get { return playing != null; } }
+        public bool isPlaying { get { return false; } }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -421,12 +420,11 @@ namespace UnityEngine
 
         public bool IsPlaying(string name)
         {
-            return playing == name;
+            return false;
         }
 
         public void Stop()
         {
-            playing = null;
         }
     }
 

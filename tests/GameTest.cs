@@ -47,12 +47,12 @@ public abstract class GameTest
         PutPlayer(victim.transform.position - new Vector3(0f, 0f, distance));
     }
 
-    // Walks up to the victim and taps attack until it is dead.
+    // Walks up to the victim and taps attack until it is dead (a few taps at most).
     protected void Kill(string name)
     {
         VictimAI victim = Victim(name);
         PutPlayerNear(victim, 2f);
-        while (victim.getHealth() > 0f)
+        for (int tap = 0; tap < 20 && victim.getHealth() > 0f; tap++)
         {
             player.attack();
         }

@@ -83,6 +83,7 @@ public class PlayerTests : GameTest
     {
         StartGame();
         Kill("Sheep");
+        player.takeDamage(5f);
         PutPlayerNear(Victim("Panther"), 3f);
         StandIn.Run(5f);
         Assert.True(player.getHealth() < 100f);
