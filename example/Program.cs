@@ -54,18 +54,17 @@ public static class Program
         {
             // A tap on a HUD button, handled within a frame: the camera's buttons come before the other
             // scripts' methods.
-            MethodInfo button = Object.FindObjectsOfType<MonoBehaviour>()
+            MonoBehaviour target = Object.FindObjectsOfType<MonoBehaviour>()
                 .OrderBy(script => script is MainCameraScript ? 0 : 1)
-                .Select(script => script.GetType().GetMethod(words[0], BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes))
-                .FirstOrDefault(method => method != null);
-            if (button == null)
+                .FirstOrDefault(script => Button(script, words[0]) != null);
+            if (target == null)
             {
                 Console.WriteLine("Unknown command: " + words[0]);
                 return;
             }
             try
             {
-                button.Invoke(Object.FindObjectsOfType<MonoBehaviour>().First(button.DeclaringType.IsInstanceOfType), null);
+                Button(target, words[0]).Invoke(target, null);
             }
             catch (TargetInvocationException e)
             {
@@ -73,6 +72,11 @@ public static class Program
             }
             StandIn.Frame(StandIn.FrameSeconds);
         }
+    }
+
+    private static MethodInfo Button(MonoBehaviour script, string name)
+    {
+        return script.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes);
     }
 
     private static void PrintHud()
