@@ -74,7 +74,7 @@ public class MainCameraScript : MonoBehaviour
 	/// XP needed to leave each level, indexed by level - 1. Level 1 needs 400 and level 2 needs
 	/// 880. The 30 entries cover levels 1 to 30.
 	/// </summary>
-	private int[] xpArray = {400, 880, 1440, 2080, 2800, 3600, 4000, 5440, 6480, 7600, 8712, 9878, 11096, 12364, 13680, 15040, 
+	private int[] xpArray = {400, 880, 1440, 2080, 2800, 3600, 4480, 5440, 6480, 7600, 8712, 9878, 11096, 12364, 13680, 15040, 
 						    16442, 17884, 19364, 20880, 22428, 24006, 25612, 27244, 29000, 30576, 32270, 33980, 35704, 37440};
 	
 	private int level;
@@ -300,10 +300,10 @@ public class MainCameraScript : MonoBehaviour
         if (playerLevel != 30)
         {
             playerXp += ammount;
-            // One large gain can cross several levels. Each pass adds a level and a stat point and
-            // carries the leftover XP forward. For example, at level 1 with 300 XP, gaining 600
-            // gives 900. That becomes level 2 with 500 XP, and the next target is 880.
-            while (playerXp >= xpToLevelUp)
+            // One large gain can cross several levels, up to level 30. Each pass adds a level and a
+            // stat point and carries the leftover XP forward. For example, at level 1 with 300 XP,
+            // gaining 600 gives 900. That becomes level 2 with 500 XP, and the next target is 880.
+            while (playerXp >= xpToLevelUp && playerLevel < 30)
             {
                 playerLevel++;
                 registerLevelUp(playerLevel);

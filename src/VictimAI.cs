@@ -218,7 +218,7 @@ public class VictimAI: MonoBehaviour{
 
   // Load regular animal/human icon
   private void loadRegularMarker(){
-    Destroy(marker);
+    Destroy(marker.gameObject);
     marker = (Image)Instantiate(Resources.Load("VicMarkerPrefab", typeof(Image)));
 
     marker.transform.SetParent(mapBg);
@@ -228,7 +228,7 @@ public class VictimAI: MonoBehaviour{
 
   // Load quest icon
   private void loadQuestMarker(){
-    Destroy(marker);
+    Destroy(marker.gameObject);
     marker = (Image)Instantiate(Resources.Load("QuestAnimalMarker", typeof(Image)));
 
     marker.transform.SetParent(mapBg);
@@ -437,7 +437,7 @@ public class VictimAI: MonoBehaviour{
        // then reads height and radius from fields cached in Start, not from the controller.
        Destroy (ccontroller);
 
-       Destroy (marker);       
+       Destroy (marker.gameObject);       
 
        isAlive = false;
     }

@@ -108,6 +108,14 @@ public class HudTests : GameTest
         Kill("Sheep");
         Assert.Equal("30", hud.levelLabel.text);
         Assert.Equal(0f, hud.noXpRect.sizeDelta.x, 1);
+
+        // A gain at level 29 past both last requirements stops at level 30.
+        PlayerPrefs.SetInt("playerLevel", 29);
+        PlayerPrefs.SetInt("playerXp", 0);
+        StartGame();
+        Victim("Boss").awardedXp = 80000;
+        Kill("Boss");
+        Assert.Equal("30", hud.levelLabel.text);
     }
 
     [Fact]
