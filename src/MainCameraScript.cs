@@ -11,7 +11,7 @@ public class MainCameraScript : MonoBehaviour
 {
     public delegate void SaveScore();
 
-	private GameObject Addy;
+	private GameObject ads;
 
 	public static event SaveScore savePlayerScore;
 
@@ -314,12 +314,12 @@ public class MainCameraScript : MonoBehaviour
 				if(UnityVsStart == 0)
 				{
 					Debug.Log ("UNITY");
-					Addy.GetComponent<UniAd>().ShowAdFull();
+					ads.GetComponent<UniAd>().ShowAdFull();
 				}
 				else
 				{
 					Debug.Log ("STARTAPP");
-					Addy.GetComponent<StartAppAd>().ShowReward();
+					ads.GetComponent<StartAppAd>().ShowReward();
 				}
 				if(UnityVsStart == 0)
 				{
@@ -437,12 +437,12 @@ public class MainCameraScript : MonoBehaviour
 		if(UnityVsStart == 0)
 		{
 			Debug.Log ("UNITY");
-			Addy.GetComponent<UniAd>().ShowAdFull();
+			ads.GetComponent<UniAd>().ShowAdFull();
 		}
 		else
 		{
 			Debug.Log ("STARTAPP");
-			Addy.GetComponent<StartAppAd>().ShowReward();
+			ads.GetComponent<StartAppAd>().ShowReward();
 		}
 		if(UnityVsStart == 0)
 		{
@@ -472,12 +472,12 @@ public class MainCameraScript : MonoBehaviour
 		if(UnityVsStart == 0)
 		{
 			Debug.Log ("UNITY");
-			Addy.GetComponent<UniAd>().ShowAdFull();
+			ads.GetComponent<UniAd>().ShowAdFull();
 		}
 		else
 		{
 			Debug.Log ("STARTAPP");
-			Addy.GetComponent<StartAppAd>().ShowReward();
+			ads.GetComponent<StartAppAd>().ShowReward();
 		}
 		if(UnityVsStart == 0)
 		{
@@ -574,7 +574,7 @@ public class MainCameraScript : MonoBehaviour
 
 	private void Start () 
 	{
-		Addy = GameObject.Find ("Ads");
+		ads = GameObject.Find ("Ads");
         // Runs once per install. The first rating prompt is due at quest 3.
         if (PlayerPrefs.GetInt(IS_FIRST_RUN_KEY) == 0)
         {

@@ -26,7 +26,7 @@ public class VictimAI: MonoBehaviour{
         Boss
   }
 
-  private GameObject Addy;
+  private GameObject ads;
 
   [SerializeField]
   private GameObject _hightlightCircle;
@@ -179,7 +179,7 @@ public class VictimAI: MonoBehaviour{
   void Start () {
     controller = GetComponent<CharacterController>();
     _lc = FindObjectOfType<LabelsController>();
-    Addy = GameObject.Find("Ads");
+    ads = GameObject.Find("Ads");
 
     // animation speed scaling to make it realistic
     GetComponent<Animation>()[runAnimation.name].speed = runAnimSpeed;
@@ -376,10 +376,10 @@ public class VictimAI: MonoBehaviour{
 			if(Values == 0)
 			{
 				Debug.Log("UNITY");
-				Addy.GetComponent<UniAd>().ShowAdSkip();
+				ads.GetComponent<UniAd>().ShowAdSkip();
 			}else{
 				Debug.Log("STARTAPP");
-				Addy.GetComponent<StartAppAd>().ShowInter();
+				ads.GetComponent<StartAppAd>().ShowInter();
 			}
 		
 		
@@ -411,10 +411,10 @@ public class VictimAI: MonoBehaviour{
                 if(Values == 0)
                 {
                     Debug.Log("UNITY");
-                    Addy.GetComponent<UniAd>().ShowAdSkip();
+                    ads.GetComponent<UniAd>().ShowAdSkip();
                 }else{
                     Debug.Log("STARTAPP");
-                    Addy.GetComponent<StartAppAd>().ShowInter();
+                    ads.GetComponent<StartAppAd>().ShowInter();
                 }
 
                 if(Values == 0)
