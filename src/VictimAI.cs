@@ -362,18 +362,18 @@ public class VictimAI: MonoBehaviour{
 
        
 		// The kill counter and the ad threshold persist in PlayerPrefs across sessions; a missing
-		// key reads as 0, so on the first kill killMin is 1 and 1 >= 0 shows an ad immediately.
-		int killMin = PlayerPrefs.GetInt("killedEnemiiies")+1;
-        PlayerPrefs.SetInt("killedEnemiiies", killMin);
+		// key reads as 0, so on the first kill killCount is 1 and 1 >= 0 shows an ad immediately.
+		int killCount = PlayerPrefs.GetInt("killedEnemiiies")+1;
+        PlayerPrefs.SetInt("killedEnemiiies", killCount);
 
-		int Values = PlayerPrefs.GetInt("UniOrStar");
+		int UnityVsStart = PlayerPrefs.GetInt("UniOrStar");
 		int killTillAd = PlayerPrefs.GetInt("killTillAd");
 		
-		Debug.Log(killMin+"/"+killTillAd);
+		Debug.Log(killCount+"/"+killTillAd);
 		
-        if (killMin >= killTillAd){
+        if (killCount >= killTillAd){
             Debug.Log("WERBUNG");
-			if(Values == 0)
+			if(UnityVsStart == 0)
 			{
 				Debug.Log("UNITY");
 				ads.GetComponent<UniAd>().ShowAdSkip();
@@ -395,20 +395,20 @@ public class VictimAI: MonoBehaviour{
 			
 			// UniOrStar alternates between 0 and 1 after each shown ad, so the two providers take
 			// turns.
-			if(Values == 0)
+			if(UnityVsStart == 0)
 			{
-				Values = 1;
+				UnityVsStart = 1;
 			}else{
-				Values = 0;
+				UnityVsStart = 0;
 			}
 			
-			PlayerPrefs.SetInt("UniOrStar", Values);
+			PlayerPrefs.SetInt("UniOrStar", UnityVsStart);
         } else {
           // A boss kill below the threshold still shows an ad and flips the provider, but it
           // leaves the kill counter and the threshold unchanged.
           if (victimType == VictimType.Boss){
             Debug.Log("WERBUNG");
-                if(Values == 0)
+                if(UnityVsStart == 0)
                 {
                     Debug.Log("UNITY");
                     ads.GetComponent<UniAd>().ShowAdSkip();
@@ -417,14 +417,14 @@ public class VictimAI: MonoBehaviour{
                     ads.GetComponent<StartAppAd>().ShowInter();
                 }
 
-                if(Values == 0)
+                if(UnityVsStart == 0)
                 {
-                    Values = 1;
+                    UnityVsStart = 1;
                 }else{
-                    Values = 0;
+                    UnityVsStart = 0;
                 }
 
-                PlayerPrefs.SetInt("UniOrStar", Values);
+                PlayerPrefs.SetInt("UniOrStar", UnityVsStart);
           }
         }
 
@@ -473,9 +473,9 @@ public class VictimAI: MonoBehaviour{
     }
     
     // If victim is near player it should turn away sudddenly
-    float x = Vector3.Distance (transform.position, MainCharController.playerPos);
+    float distance = Vector3.Distance (transform.position, MainCharController.playerPos);
     // Within 5 units the flank direction overrides the straight run.
-    if (x < suddenTurnDistance) {
+    if (distance < suddenTurnDistance) {
         direction = getPerpendicularRunDir();
     }
 
