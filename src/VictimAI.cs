@@ -146,11 +146,11 @@ public class VictimAI: MonoBehaviour{
   /// victim is behind the player.
   /// </summary>
   private static bool isVictimBehind(Transform player, Transform victim){
-    return Vector3.Dot (player.transform.forward,player.position - victim.position) > 0 ? true:false;
+    return Vector3.Dot (player.transform.forward,player.position - victim.position) > 0;
   }
 
   private static bool isVictimRight(Transform player, Transform victim){
-    return Vector3.Dot (player.transform.right, player.position - victim.position) < 0 ? true:false;
+    return Vector3.Dot (player.transform.right, player.position - victim.position) < 0;
   }
 
   public float getHitDistance()
@@ -200,9 +200,8 @@ public class VictimAI: MonoBehaviour{
 
     player = GameObject.FindGameObjectWithTag("Player");
 
-    CharacterController c = GetComponent<CharacterController>();
-    height = c.height;
-    radius = c.radius;
+    height = controller.height;
+    radius = controller.radius;
     mapBg = GameObject.Find("mapBg").GetComponent<RectTransform>();
 
     if (victimType == VictimType.Boss){
@@ -432,10 +431,9 @@ public class VictimAI: MonoBehaviour{
 
        GetComponent<Animator>().SetTrigger("Dead");
        // Disable character controller so victim will lay on the terrain
-       CharacterController ccontroller = GetComponent<CharacterController>();
        // The CharacterController is destroyed so the body stops colliding and can sink; Update
        // then reads height and radius from fields cached in Start, not from the controller.
-       Destroy (ccontroller);
+       Destroy (controller);
 
        Destroy (marker.gameObject);       
 
@@ -447,7 +445,6 @@ public class VictimAI: MonoBehaviour{
   // Originally victim tries to run away straight but if it is to straight victim will turn
   // Perpendicularly to it's forward direction but to the right side of the player
   void handleRunningState(){
-    GameObject player = GameObject.FindGameObjectWithTag("Player");
     // Direction that animal is locking at
     Vector3 victimDirection = transform.forward;
     // Direction that we are looking at
@@ -490,7 +487,6 @@ public class VictimAI: MonoBehaviour{
     } 
 
     transform.forward = direction;
-    CharacterController controller = GetComponent<CharacterController>();
     controller.SimpleMove(transform.forward * runSpeed);        
 
     if (!GetComponent<Animation>().IsPlaying(runAnimation.name)) {
@@ -594,7 +590,6 @@ public class VictimAI: MonoBehaviour{
           }        
           break;
         case VictimState.Walking:
-          CharacterController controller = GetComponent<CharacterController>();
           controller.SimpleMove(transform.forward * walkSpeed);        
 
           if (!GetComponent<Animation>().IsPlaying(walkAnimation.name)) {            
@@ -621,8 +616,7 @@ public class VictimAI: MonoBehaviour{
           } else {
             if (!GetComponent<Animator> ().GetCurrentAnimatorStateInfo (0).IsName ("Attack")) {
               transform.forward = Vector3.Lerp (transform.forward, direction, Time.deltaTime);
-              CharacterController c2ontroller = GetComponent<CharacterController> ();
-              c2ontroller.SimpleMove (transform.forward * runSpeed);        
+              controller.SimpleMove (transform.forward * runSpeed);        
 
               if (!GetComponent<Animation> ().IsPlaying (runAnimation.name)) {
                 GetComponent<Animator>().SetBool("Walk", false);
